@@ -1,0 +1,38 @@
+using TorteMex.Model;
+using Newtonsoft.Json;
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace TorteMex.Http
+{
+    public class GetTool
+    {
+        /// <summary>
+        /// Never throws: non-success statuses and exceptions come back as a serialised error
+        /// result, so callers always parse JSON.
+        /// </summary>
+        public static string GetResponse(string url, string token)
+        {
+            try
+            {
+                // A new client per call, never disposed here; .Result blocks the calling thread
+                // until the reply arrives.
+                HttpClient client = new HttpClient();
+                client.DefaultRequestHeaders.Add("Authorization", token);
+                HttpResponseMessage msg = client.GetAsync(url).Result;
+                Task<string> task;
+                task = msg.Content.ReadAsStringAsync();
+                if (msg.IsSuccessStatusCode)
+                {
+                    return task.Result;
+                }
+                return JsonConvert.SerializeObject(ResultCLI.Error(task.Result));
+            }
+            catch (Exception o)
+            {
+                return JsonConvert.SerializeObject(ResultCLI.Error(o.ToString()));
+            }
+        }
+    }
+}
