@@ -19,7 +19,8 @@ namespace TorteMex.Http
                 // A new client per call, never disposed here; .Result blocks the calling thread
                 // until the reply arrives.
                 HttpClient client = new HttpClient();
-                client.DefaultRequestHeaders.Add("Authorization", token);
+                // Calls made before sign-in carry no token, and the header refuses an empty one.
+                if (!string.IsNullOrEmpty(token)) client.DefaultRequestHeaders.Add("Authorization", token);
                 HttpResponseMessage msg = client.GetAsync(url).Result;
                 Task<string> task;
                 task = msg.Content.ReadAsStringAsync();
