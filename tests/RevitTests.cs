@@ -3,6 +3,7 @@ using Autodesk.Revit.UI;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using TorteMex.Commands;
 using TorteMex.Controllers;
 using TorteMex.Extend;
@@ -63,6 +64,23 @@ namespace TorteMex.Tests
                 Assert.Equal("元协同", button.TabName);
                 Assert.EndsWith(@"\TorteMex.dll", button.PushButtonAssemblyName);
                 Assert.True(typeof(IExternalCommand).IsAssignableFrom(typeof(CommandStart).Assembly.GetType(button.PushButtonClassName, true)));
+            }
+
+            // A tab that another add-in already made still gets the add-in's panels.
+            UIControlledApplication session = new UIControlledApplication("2020");
+            session.CreateRibbonTab("元协同");
+            string installed = @"C:\ProgramData\Autodesk\Revit\Addins\2020\TorteMex\CommConfigurationFile.json";
+            File.Copy(file, installed, true);
+            try
+            {
+                // Under Mono the button step after the panel stops at WPF's ImageSource.
+                Record.Exception(() => RibbonHelper.CreateRibbonByJson(session));
+                Assert.Contains(session.Panels, a => a.TabName == "元协同" && a.Name == "管理");
+            }
+            finally
+            {
+                File.Delete(installed);
+                typeof(PV).GetField("commConfigurations", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
 

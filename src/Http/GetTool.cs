@@ -16,19 +16,23 @@ namespace TorteMex.Http
         {
             try
             {
-                // A new client per call, never disposed here; .Result blocks the calling thread
-                // until the reply arrives.
-                HttpClient client = new HttpClient();
-                // Calls made before sign-in carry no token, and the header refuses an empty one.
-                if (!string.IsNullOrEmpty(token)) client.DefaultRequestHeaders.Add("Authorization", token);
-                HttpResponseMessage msg = client.GetAsync(url).Result;
-                Task<string> task;
-                task = msg.Content.ReadAsStringAsync();
-                if (msg.IsSuccessStatusCode)
+                // A new client per call, disposed with its reply; .Result blocks the calling
+                // thread until the reply arrives.
+                using (HttpClient client = new HttpClient())
                 {
-                    return task.Result;
+                    // Calls made before sign-in carry no token, and the header refuses an empty one.
+                    if (!string.IsNullOrEmpty(token)) client.DefaultRequestHeaders.Add("Authorization", token);
+                    using (HttpResponseMessage msg = client.GetAsync(url).Result)
+                    {
+                        Task<string> task;
+                        task = msg.Content.ReadAsStringAsync();
+                        if (msg.IsSuccessStatusCode)
+                        {
+                            return task.Result;
+                        }
+                        return JsonConvert.SerializeObject(ResultCLI.Error(task.Result));
+                    }
                 }
-                return JsonConvert.SerializeObject(ResultCLI.Error(task.Result));
             }
             catch (Exception o)
             {

@@ -27,7 +27,10 @@ namespace TorteMex.Tools
             {
                 return null;
             }
-            return GetImageSource(new Bitmap(bitmapPath));
+            using (Bitmap bitmap = new Bitmap(bitmapPath))
+            {
+                return GetImageSource(bitmap);
+            }
         }
     }
 }

@@ -45,7 +45,8 @@ namespace TorteMex.Tools
         /// <returns> </returns>
         public static string GetCentralServerPath(Document doc)
         {
-            return doc.GetWorksharingCentralModelPath().CentralServerPath;
+            // 非工作共享文档没有中心文件路径
+            return doc.GetWorksharingCentralModelPath()?.CentralServerPath ?? string.Empty;
         }
 
 

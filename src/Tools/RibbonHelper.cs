@@ -26,9 +26,15 @@ namespace TorteMex.Tools
                 foreach (var tab in tabs)
                 {
                     string tabKey = tab.Key;
-                    // Creating a tab that already exists throws, and the catch then stops every
-                    // later tab too.
-                    application.CreateRibbonTab(tabKey);
+                    // A tab that already exists (made by another add-in) throws; its panels are
+                    // then added to that tab.
+                    try
+                    {
+                        application.CreateRibbonTab(tabKey);
+                    }
+                    catch (Autodesk.Revit.Exceptions.ArgumentException)
+                    {
+                    }
                     var panels = tab.GroupBy(a => a.PanelName);
                     foreach (var panel in panels)
                     {

@@ -317,6 +317,11 @@ namespace TorteMex.UI
             }
 
             /// <summary>
+            /// 本地新增、尚未提交服务器的行，删除时不请求服务器
+            /// </summary>
+            bool isLocal;
+
+            /// <summary>
             /// 构造函数
             /// </summary>
             /// <param name="memberName"></param>
@@ -368,8 +373,8 @@ namespace TorteMex.UI
                     {
                         return;
                     }
-                    // 服务器删除
-                    ResultCLI result = Doc_ProjectAdminiController.DeleteProjectMember(SignInHelper.CurrentMetaToken.Token, DocName, MemberName, DocVersion);
+                    // 服务器删除，未提交的本地行只从集合移除
+                    ResultCLI result = isLocal ? new ResultCLI { code = 200, value = "已移除未提交的 " + MemberName } : Doc_ProjectAdminiController.DeleteProjectMember(SignInHelper.CurrentMetaToken.Token, DocName, MemberName, DocVersion);
                     // On a non-200 result the row stays in the list and stays visible.
                     if (result.code != 200)
                     {
@@ -409,7 +414,7 @@ namespace TorteMex.UI
                 {
                     // Adds a local copy of this row's account and project only. Nothing is sent to
                     // the server until that row's confirm button is pressed.
-                    _WindowsModel.Member_Docs.Add(new Member_Doc(MemberName,DocName, DocVersion));
+                    _WindowsModel.Member_Docs.Add(new Member_Doc(MemberName,DocName, DocVersion) { isLocal = true });
                 }
                 catch (Exception ex)
                 {
@@ -442,6 +447,10 @@ namespace TorteMex.UI
                     }
                     // 更新修订
                      ResultCLI result = Doc_ProjectAdminiController.AddProjectMember(SignInHelper.CurrentMetaToken.Token, DocName, MemberName, DocVersion);
+                    if (result.code == 200)
+                    {
+                        isLocal = false;
+                    }
                     // 完成提示
                     TsTool.Ts(result.ResultValue());
                     // 设置账户提示

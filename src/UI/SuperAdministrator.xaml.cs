@@ -155,6 +155,10 @@ namespace TorteMex.UI
                 set { SetProperty(ref isVisibility, value); }
             }
 
+            /// <summary>
+            /// 本地新增、尚未提交服务器的行，删除时不请求服务器
+            /// </summary>
+            private bool isLocal;
 
             public Manage_Doc(string manageName, string docName, string docVersion)
             {
@@ -181,7 +185,7 @@ namespace TorteMex.UI
             }
             /// <summary>
             /// Removes the assignment on the server first and drops the row only on a 200 code, so
-            /// a failed delete leaves the row in place.
+            /// a failed delete leaves the row in place. An unsaved local row is only dropped.
             /// </summary>
             private void ExecuteHideCommand()
             {
@@ -199,7 +203,7 @@ namespace TorteMex.UI
                     {
                         return;
                     }
-                    ResultCLI resultCLI = Doc_SuperAdminiController.DeleteProjectAdministrator(SignInHelper.CurrentMetaToken.Token, DocName, ManageName, DocVersion);
+                    ResultCLI resultCLI = isLocal ? new ResultCLI { code = 200, value = "已移除未提交的 " + ManageName } : Doc_SuperAdminiController.DeleteProjectAdministrator(SignInHelper.CurrentMetaToken.Token, DocName, ManageName, DocVersion);
                     if (resultCLI.code != 200)
                     {
                         TsTool.Ts(resultCLI.ResultValue());
@@ -242,7 +246,7 @@ namespace TorteMex.UI
                     {
                         serverPathFileName = DocName;
                     }
-                    _WindowModel.Manage_Docs.Add(new Manage_Doc(ManageName, serverPathFileName, DocVersion));
+                    _WindowModel.Manage_Docs.Add(new Manage_Doc(ManageName, serverPathFileName, DocVersion) { isLocal = true });
                 }
                 catch (Exception error)
                 {
@@ -280,6 +284,12 @@ namespace TorteMex.UI
                     }
                     ResultCLI resultCLI;
                     resultCLI = Doc_SuperAdminiController.AddProjectAdministrator(SignInHelper.CurrentMetaToken.Token, documentName, ManageName, DocVersion);
+                    // 该行记下服务器保存的不带扩展名的文档名，删除时按此名
+                    if (resultCLI.code == 200)
+                    {
+                        isLocal = false;
+                        DocName = documentName;
+                    }
                     // Refreshes the tooltip even when the server call fails, since it only
                     // reflects the local fields.
                     SetMemberNameToolTip();

@@ -23,6 +23,16 @@ namespace Autodesk.Revit.Attributes
     }
 }
 
+namespace Autodesk.Revit.Exceptions
+{
+    public class ArgumentException : Exception
+    {
+        public ArgumentException(string message) : base(message)
+        {
+        }
+    }
+}
+
 namespace Autodesk.Revit.DB.Structure
 {
     /// <summary>
@@ -248,7 +258,7 @@ namespace Autodesk.Revit.UI
         {
             if (Tabs.Contains(tabName))
             {
-                throw new ArgumentException("Tab " + tabName + " already exists.");
+                throw new Autodesk.Revit.Exceptions.ArgumentException("Tab " + tabName + " already exists.");
             }
             Tabs.Add(tabName);
         }
