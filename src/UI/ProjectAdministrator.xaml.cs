@@ -130,11 +130,11 @@ namespace TorteMex.UI
                     return;
                 }
                 // 获取当前文档的成员授权
-                List<Doc_User> doc_Use1rs = Doc_UserHelper.GetCurrentDocMembers(CurrentDocName, CurrentDocVersion);
+                List<Doc_User> docMembers = Doc_UserHelper.GetCurrentDocMembers(CurrentDocName, CurrentDocVersion);
                 // A new collection is assigned through SetProperty so the bound list sees the
                 // change.
                 Member_Docs = new ObservableCollection<Member_Doc>();
-                doc_Use1rs.ForEach(a =>
+                docMembers.ForEach(a =>
                 {
                     Member_Docs.Add(new Member_Doc(a.Account, a.DocumentName, a.DocumentVersion));
                 });
@@ -546,11 +546,11 @@ namespace TorteMex.UI
                         return;
                     }
                     // 获取该项目所有成员
-                    List<Doc_User> doc_Use1rs = Doc_UserHelper.GetCurrentDocMembers(Name, Version);
+                    List<Doc_User> docMembers = Doc_UserHelper.GetCurrentDocMembers(Name, Version);
                     // Rows take their project values from the server records. The current name and
                     // version are set afterwards for use by later add or revise actions.
                     ProjectAdministrator._WindowsModel.Member_Docs = new ObservableCollection<Member_Doc>();
-                    doc_Use1rs.ForEach(a =>
+                    docMembers.ForEach(a =>
                     {
                         ProjectAdministrator._WindowsModel.Member_Docs.Add(new Member_Doc(a.Account, a.DocumentName, a.DocumentVersion));
                     });
