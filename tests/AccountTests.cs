@@ -81,10 +81,10 @@ namespace TorteMex.Tests
             Assert.True("13800000000".IsNumber());
             Assert.False("+8613800000".IsNumber());
             Assert.False("1380000000\n".IsNumber());
-            Assert.True("abc123".IsLetterRoNumber());
-            Assert.True("abcdef".IsLetterRoNumber());
-            Assert.False("Abc123".IsLetterRoNumber());
-            Assert.False("abc_12".IsLetterRoNumber());
+            Assert.True("abc123".IsLetterOrNumber());
+            Assert.True("abcdef".IsLetterOrNumber());
+            Assert.False("Abc123".IsLetterOrNumber());
+            Assert.False("abc_12".IsLetterOrNumber());
             Assert.False(" \t".IsValidString());
         }
     }

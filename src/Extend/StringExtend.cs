@@ -24,7 +24,7 @@ namespace TorteMex.Extend
         /// <summary>
         /// 全小写字母、全数字，或小写字母和数字组合
         /// </summary>
-        public static bool IsLetterRoNumber(this string str)
+        public static bool IsLetterOrNumber(this string str)
         {
             return str != null && Regex.IsMatch(str, @"^[a-z0-9]+\z");
         }

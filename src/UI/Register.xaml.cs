@@ -53,7 +53,7 @@ namespace TorteMex.UI
                 TsTool.Ts("用户名不是有效字符，或长度少于6个字符！");
                 return false;
             }
-            if (!account.IsLetterRoNumber())
+            if (!account.IsLetterOrNumber())
             {
                 TsTool.Ts("用户名只是能全小字字母、全数字，或是小字字母和数字组合");
                 return false;
