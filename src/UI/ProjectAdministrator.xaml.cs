@@ -346,12 +346,12 @@ namespace TorteMex.UI
             /// <summary>
             /// 删除项目成员控制项
             /// </summary>
-            DelegateCommand _isHideCommand;
+            DelegateCommand _hideCommand;
             /// <summary>
             /// 删除项目成员控制项
             /// </summary>
             public DelegateCommand HideCommand =>
-                _isHideCommand ?? (_isHideCommand = new DelegateCommand(ExecuteHideCommand));
+                _hideCommand ?? (_hideCommand = new DelegateCommand(ExecuteHideCommand));
 
             /// <summary>
             /// 执行删除

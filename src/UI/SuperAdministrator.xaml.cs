@@ -175,12 +175,12 @@ namespace TorteMex.UI
                 IsVisibility = true;
             }
 
-            private DelegateCommand _isHideCommand;
+            private DelegateCommand _hideCommand;
             public DelegateCommand HideCommand
             {
                 get
                 {
-                    return _isHideCommand ?? (_isHideCommand = new DelegateCommand(ExecuteHideCommand));
+                    return _hideCommand ?? (_hideCommand = new DelegateCommand(ExecuteHideCommand));
                 }
             }
             /// <summary>
