@@ -24,8 +24,7 @@ namespace TorteMex.Http
                     if (!string.IsNullOrEmpty(token)) client.DefaultRequestHeaders.Add("Authorization", token);
                     using (HttpResponseMessage msg = client.GetAsync(url).Result)
                     {
-                        Task<string> task;
-                        task = msg.Content.ReadAsStringAsync();
+                        Task<string> task = msg.Content.ReadAsStringAsync();
                         if (msg.IsSuccessStatusCode)
                         {
                             return task.Result;
@@ -34,9 +33,9 @@ namespace TorteMex.Http
                     }
                 }
             }
-            catch (Exception o)
+            catch (Exception ex)
             {
-                return JsonConvert.SerializeObject(ResultCLI.Error(o.ToString()));
+                return JsonConvert.SerializeObject(ResultCLI.Error(ex.ToString()));
             }
         }
     }

@@ -33,13 +33,13 @@ namespace TorteMex.Tools
                     // With no version known the path lacks the version folder, so the file is not
                     // found and null is returned.
                     string version = RevitInfoHelper.GetRevitVersionNumber();
-                    string r = @"C:\ProgramData\Autodesk\Revit\Addins\" + version + @"\TorteMex\configurationFile.json";
-                    if (!File.Exists(r))
+                    string filePath = @"C:\ProgramData\Autodesk\Revit\Addins\" + version + @"\TorteMex\configurationFile.json";
+                    if (!File.Exists(filePath))
                     {
                         // A missing file is not cached, so each access checks the disk again.
                         return null;
                     }
-                    configureFileInfo = File.ReadAllText(r, System.Text.Encoding.Default).ToObj<ConfigureInfo>();
+                    configureFileInfo = File.ReadAllText(filePath, System.Text.Encoding.Default).ToObj<ConfigureInfo>();
 
                     // The about text replaces the file's value only when the server returned one.
                     if (UserHelper.GetAbout() != null)
@@ -72,13 +72,13 @@ namespace TorteMex.Tools
                         return commConfigurations;
                     }
                     string version = RevitInfoHelper.GetRevitVersionNumber();
-                    string r = @"C:\ProgramData\Autodesk\Revit\Addins\" + version + @"\TorteMex\CommConfigurationFile.json";
-                    if (!File.Exists(r))
+                    string filePath = @"C:\ProgramData\Autodesk\Revit\Addins\" + version + @"\TorteMex\CommConfigurationFile.json";
+                    if (!File.Exists(filePath))
                     {
                         // Null here makes the ribbon build do nothing.
                         return null;
                     }
-                    return commConfigurations = File.ReadAllText(r, System.Text.Encoding.Default).ToObj<List<CommConfiguration>>();
+                    return commConfigurations = File.ReadAllText(filePath, System.Text.Encoding.Default).ToObj<List<CommConfiguration>>();
                 }
                 catch
                 {
