@@ -4,7 +4,6 @@ using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.UI;
 using TorteMex.Tools;
 using System.IO;
-using System.Text;
 
 namespace TorteMex
 {
@@ -68,8 +67,6 @@ namespace TorteMex
             if (File.Exists(txtPath))
             {
                 txtContent = File.ReadAllText(txtPath);
-                byte[] utf8Bytes = Encoding.UTF8.GetBytes(txtContent);
-                txtContent = Encoding.UTF8.GetString(utf8Bytes);
             }
             return txtContent;
         }

@@ -19,12 +19,7 @@ namespace TorteMex.Tools
         /// <returns></returns>
         public static bool TsQuestion(string question)
         {
-            bool isTrue = MessageBox.Show(question, "问题", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
-            if (isTrue)
-            {
-                return true;
-            }
-            return false;
+            return MessageBox.Show(question, "问题", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
         }
     }
 }

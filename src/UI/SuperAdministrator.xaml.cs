@@ -282,8 +282,7 @@ namespace TorteMex.UI
                     {
                         return;
                     }
-                    ResultCLI resultCLI;
-                    resultCLI = Doc_SuperAdminiController.AddProjectAdministrator(SignInHelper.CurrentMetaToken.Token, documentName, ManageName, DocVersion);
+                    ResultCLI resultCLI = Doc_SuperAdminiController.AddProjectAdministrator(SignInHelper.CurrentMetaToken.Token, documentName, ManageName, DocVersion);
                     // 该行记下服务器保存的不带扩展名的文档名，删除时按此名
                     if (resultCLI.code == 200)
                     {
